@@ -1,0 +1,26 @@
+using System;
+using System.IO;
+using WordWork;
+
+namespace Example
+{
+    /// <summary>
+    /// Пример: заполняет закладки шаблона, сохраняет документ и печатает его.
+    /// Запуск: Example.exe шаблон.docx результат.docx
+    /// </summary>
+    public class Program
+    {
+        public static void Main(string[] _args)
+        {
+            using (var word = new WordHelperClass())
+            {
+                word.Load(_args[0]);
+                word.GoToAndTypeText("client", "ООО «Ромашка»");
+                word.GoToAndTypeTextF("date", "{0:dd.MM.yyyy}", DateTime.Today);
+                word.GoToAndTypeText("barcode", BarCodeGenerator.GenerateBarCode(123456));
+                word.Save(Path.GetFullPath(_args[1]));
+                word.Print();
+            }
+        }
+    }
+}
