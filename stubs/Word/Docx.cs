@@ -75,15 +75,15 @@ namespace Microsoft.Office.Interop.Word
             var pictures = new SortedSet<int>();
             for (int i = 0; i <= text.Length; i++)
             {
-                foreach (var b in bookmarks)
+                for (int k = 0; k < bookmarks.Count; k++)
                 {
-                    if (b.m_End == i && b.m_Start < i) Flush(body, run).AppendFormat("<w:bookmarkEnd w:id=\"{0}\"/>", bookmarks.IndexOf(b));
+                    if (bookmarks[k].m_End == i && bookmarks[k].m_Start < i) Flush(body, run).AppendFormat("<w:bookmarkEnd w:id=\"{0}\"/>", k);
                 }
-                foreach (var b in bookmarks)
+                for (int k = 0; k < bookmarks.Count; k++)
                 {
-                    if (b.m_Start != i) continue;
-                    Flush(body, run).AppendFormat("<w:bookmarkStart w:id=\"{0}\" w:name=\"{1}\"/>", bookmarks.IndexOf(b), SecurityElement.Escape(b.Name));
-                    if (b.m_End == i) body.AppendFormat("<w:bookmarkEnd w:id=\"{0}\"/>", bookmarks.IndexOf(b));
+                    if (bookmarks[k].m_Start != i) continue;
+                    Flush(body, run).AppendFormat("<w:bookmarkStart w:id=\"{0}\" w:name=\"{1}\"/>", k, SecurityElement.Escape(bookmarks[k].Name));
+                    if (bookmarks[k].m_End == i) body.AppendFormat("<w:bookmarkEnd w:id=\"{0}\"/>", k);
                 }
                 if (i == text.Length) break;
                 char c = text[i];
@@ -105,9 +105,10 @@ namespace Microsoft.Office.Interop.Word
                 foreach (int k in pictures)
                 {
                     var file = InlineShapes.s_Files[k];
-                    var part = "media/image" + k + Path.GetExtension(file).ToLowerInvariant();
+                    var extension = Path.GetExtension(file).ToLowerInvariant();
+                    var part = "media/image" + k + extension;
                     zip.CreateEntryFromFile(file, "word/" + part);
-                    types.AppendFormat("<Override PartName=\"/word/{0}\" ContentType=\"image/{1}\"/>", part, Path.GetExtension(file).Substring(1).ToLowerInvariant().Replace("jpg", "jpeg"));
+                    types.AppendFormat("<Override PartName=\"/word/{0}\" ContentType=\"image/{1}\"/>", part, extension.Substring(1).Replace("jpg", "jpeg"));
                     relationships.AppendFormat("<Relationship Id=\"image{0}\" Type=\"{1}/image\" Target=\"{2}\"/>", k, c_Relationships, part);
                 }
                 var properties = new StringBuilder();
