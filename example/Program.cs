@@ -18,7 +18,10 @@ namespace Example
                 word.GoToAndTypeText("client", "ООО «Ромашка»");
                 word.GoToAndTypeTextF("date", "{0:dd.MM.yyyy}", DateTime.Today);
                 word.GoToAndTypeText("barcode", BarCodeGenerator.GenerateBarCode(123456));
-                word.Save(Path.GetFullPath(_args[1]));
+                if (!word.Save(Path.GetFullPath(_args[1])))
+                {
+                    Console.Error.WriteLine("Не удалось сохранить " + _args[1]);
+                }
                 word.Print();
             }
         }

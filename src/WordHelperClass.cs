@@ -285,7 +285,7 @@ namespace WordWork
         {
             m_word.Selection.TypeText(_txt);
         }
-        public void Save(string _filename)
+        public bool Save(string _filename)
         {
             try
             {
@@ -296,13 +296,14 @@ namespace WordWork
                                         ref missing, ref missing, ref missing, ref missing, ref missing,
                                         ref missing, ref missing, ref missing, ref missing, ref missing);
                 _workedFiles.Add(_filename);
+                return true;
             }
-            catch (Exception) { }
+            catch (Exception) { return false; }
         }
 
-        public void Save()
+        public bool Save()
         {
-            Save(m_FileName);
+            return Save(m_FileName);
         }
 
         public bool Print()
@@ -324,10 +325,11 @@ namespace WordWork
         }
         public void GoToAndInsetDoc(string _name, string _FileName)
         {
+            ApplicationClass _wordApp = null;
             try
             {
                 GoTo(_name);
-                var _wordApp = new ApplicationClass();
+                _wordApp = new ApplicationClass();
                 object nullobj = Missing.Value;
                 object Confirm = false;
                 object ReadOnly = true;
@@ -387,19 +389,26 @@ namespace WordWork
                         _wordApp.Selection.GoTo(ref what, ref miss, ref count, ref name);
 
                         _wordApp.ActiveDocument.Bookmarks.Add(bm, ref miss);
+                        _wordApp.ActiveDocument.Bookmarks.get_Item(ref name).Delete();
                     }
                 }
 
                 _wordApp.Selection.WholeStory();
                 _wordApp.Selection.Copy();
                 m_word.Selection.Paste();
-
-
-                object False = false;
-                _wordApp.Quit(ref False, ref nullobj, ref nullobj);
             }
             catch (Exception)
             { }
+            finally
+            {
+                // второй Word закрываем и при ошибке, иначе он остаётся висеть
+                if (_wordApp != null)
+                {
+                    object False = false;
+                    object nullobj = Missing.Value;
+                    _wordApp.Quit(ref False, ref nullobj, ref nullobj);
+                }
+            }
         }
 
 

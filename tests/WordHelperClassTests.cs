@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
@@ -148,7 +149,8 @@ namespace WordWork.Tests
             using (var word = Open(copy))
             {
                 word.GoToAndTypeText("date", "11.12.2026");
-                word.Save();
+                Assert.True(word.Save());
+                Assert.False(word.Save(Path.Combine(copy, "other.docx")));
                 word.GoToAndTypeText("item", "стол");
                 word.Save(other);
                 word.Load(copy);
@@ -182,7 +184,9 @@ namespace WordWork.Tests
         {
             using (var word = Open(TestFile("template.docx")))
             {
+                int words = Process.GetProcessesByName("WINWORD").Length;
                 word.GoToAndInsetDoc("item", TestFile("нет.docx"));
+                Assert.Equal(words, Process.GetProcessesByName("WINWORD").Length);
                 Assert.Equal(c_Text, Printed(word));
                 word.GoToAndInsetDoc("item", TestFile("insert.docx"));
                 Assert.EndsWith("Товар: Вставка 12.12.2026 доп\n\n", Printed(word));

@@ -1,4 +1,6 @@
 // Заглушка Word: закладка - именованный диапазон текста документа.
+using System.Collections.Generic;
+
 namespace Microsoft.Office.Interop.Word
 {
     public class Bookmark
@@ -8,6 +10,8 @@ namespace Microsoft.Office.Interop.Word
         internal int m_Start;
 
         internal int m_End;
+
+        internal List<Bookmark> m_List;
 
         internal Bookmark(string _Name, int _start, int _end)
         {
@@ -22,6 +26,11 @@ namespace Microsoft.Office.Interop.Word
             {
                 return m_Name;
             }
+        }
+
+        public void Delete()
+        {
+            m_List.Remove(this);
         }
     }
 }

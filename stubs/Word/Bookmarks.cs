@@ -40,6 +40,14 @@ namespace Microsoft.Office.Interop.Word
             return bookmark;
         }
 
+        // закладка по имени; её Delete удаляет её из этого списка
+        public Bookmark get_Item(ref object _Index)
+        {
+            var bookmark = Find((string)_Index);
+            bookmark.m_List = m_List;
+            return bookmark;
+        }
+
         internal Bookmark Find(string _Name)
         {
             return m_List.Find(b => string.Equals(b.Name, _Name, StringComparison.OrdinalIgnoreCase));
