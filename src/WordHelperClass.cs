@@ -326,11 +326,11 @@ namespace WordWork
         public void GoToAndInsetDoc(string _name, string _FileName)
         {
             ApplicationClass _wordApp = null;
+            object nullobj = Missing.Value;
             try
             {
                 GoTo(_name);
                 _wordApp = new ApplicationClass();
-                object nullobj = Missing.Value;
                 object Confirm = false;
                 object ReadOnly = true;
                 object File = _FileName;
@@ -405,7 +405,6 @@ namespace WordWork
                 if (_wordApp != null)
                 {
                     object False = false;
-                    object nullobj = Missing.Value;
                     _wordApp.Quit(ref False, ref nullobj, ref nullobj);
                 }
             }
