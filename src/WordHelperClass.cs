@@ -144,13 +144,11 @@ namespace WordWork
 
             
             object FilePath = tmp_FileName;
-            object ConfirmConversions = false;
-            object ReadOnly = 0;
-            object AddToRecentFiles = false;
+            object NewTemplate = false;
+            object DocumentType = 0;
             object Visible = true;
 
-            object missing = System.Reflection.Missing.Value;
-            m_document = m_word.Documents.Add(ref FilePath, ref ConfirmConversions, ref ReadOnly, ref Visible);
+            m_document = m_word.Documents.Add(ref FilePath, ref NewTemplate, ref DocumentType, ref Visible);
         }
 
         private string CopyFileToTmp(string fullFileName)
