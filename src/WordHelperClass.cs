@@ -329,38 +329,36 @@ namespace WordWork
             {
                 GoTo(_name);
                 _wordApp = new ApplicationClass();
-                object Confirm = false;
+                object ConfirmConversions = false;
                 object ReadOnly = true;
-                object File = _FileName;
-                object PasteBookmarks = Confirm;
-                object Revert = ReadOnly;
-                object OpenConflictDocument = Confirm;
+                object FileName = _FileName;
+                object AddToRecentFiles = false;
                 object PasswordDocument = "";
                 object PasswordTemplate = "";
-                object Visible = Confirm;
-                object Encoding = "";
-                object StoreResult = "";
+                object Revert = false;
+                object WritePasswordDocument = "";
+                object WritePasswordTemplate = "";
                 object Format = WdOpenFormat.wdOpenFormatAuto;
-                object NoEncodingDialog = "";
-                object XMLTransform = Missing.Value;
+                object Encoding = Missing.Value;
+                object XMLTransform = "";
 
                 Document _doc = _wordApp.Documents.Open(
-                                ref File,
-                                ref PasteBookmarks,
-                                ref Revert, 
-                                ref OpenConflictDocument,
+                                ref FileName,
+                                ref ConfirmConversions,
+                                ref ReadOnly, 
+                                ref AddToRecentFiles,
                                 ref PasswordDocument,
                                 ref PasswordTemplate,
-                                ref Visible, 
-                                ref Encoding,
-                                ref StoreResult, 
+                                ref Revert, 
+                                ref WritePasswordDocument,
+                                ref WritePasswordTemplate, 
                                 ref Format,
-                                ref XMLTransform,
+                                ref Encoding,
                                 ref nullobj,
                                 ref nullobj,
                                 ref nullobj,
                                 ref nullobj,
-                                ref NoEncodingDialog);
+                                ref XMLTransform);
 
                 
                 List<string> doc_bms = ExtracktBookMarks(_doc);
