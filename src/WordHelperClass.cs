@@ -212,11 +212,11 @@ namespace WordWork
                     {
                         foreach (var v in _workedFiles.Distinct())
                         {
-                            var haSmallName = Path.GetFileNameWithoutExtension(v).Length <= 6;
+                            var hasSmallName = Path.GetFileNameWithoutExtension(v).Length <= 6;
                             var fileName = Path.GetFileName(v);
-                            if (!haSmallName && !string.IsNullOrEmpty(fileName)) fileName = fileName.Substring(2);
-                            var strVasFile = Path.Combine(Path.GetDirectoryName(v), "~$" + fileName);
-                            if (File.Exists(strVasFile)) File.Delete(strVasFile);
+                            if (!hasSmallName && !string.IsNullOrEmpty(fileName)) fileName = fileName.Substring(2);
+                            var ownerFile = Path.Combine(Path.GetDirectoryName(v), "~$" + fileName);
+                            if (File.Exists(ownerFile)) File.Delete(ownerFile);
 
                         }
                     }
@@ -588,13 +588,13 @@ namespace WordWork
             if (m_document == null) return;
 
             var customProperties = m_document.CustomDocumentProperties;
-            var properyType = customProperties.GetType();
+            var customPropertiesType = customProperties.GetType();
             var binder = Type.DefaultBinder;
 
             object[] args = { propertyName, false, Microsoft.Office.Core.MsoDocProperties.msoPropertyTypeString, propertyValue };
             try
             {
-                var property = properyType.InvokeMember("Item", BindingFlags.GetProperty, binder, customProperties, new object[] { propertyName });
+                var property = customPropertiesType.InvokeMember("Item", BindingFlags.GetProperty, binder, customProperties, new object[] { propertyName });
                 var type = property.GetType();
                 type.InvokeMember("Value", BindingFlags.SetProperty, binder, property, new object[] { propertyValue });
                 
@@ -602,7 +602,7 @@ namespace WordWork
             catch
             {
                 
-                properyType.InvokeMember("Add", BindingFlags.InvokeMethod, null, customProperties, args);
+                customPropertiesType.InvokeMember("Add", BindingFlags.InvokeMethod, null, customProperties, args);
                 
             }
         }
