@@ -315,7 +315,7 @@ namespace WordWork
                  ref missing);
                 return true;
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 return false;
             }
@@ -576,7 +576,7 @@ namespace WordWork
             if (_fn != null)
             {
                 GoTo(_bm);
-                object LinkToFile = false; ;
+                object LinkToFile = false;
                 object SaveWithDocument = true;
                 object Range = Missing.Value;
                 m_word.Selection.InlineShapes.AddPicture(_fn, ref LinkToFile, ref SaveWithDocument, ref Range);  
