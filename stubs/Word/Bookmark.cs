@@ -1,6 +1,4 @@
 // Заглушка Word: закладка - именованный диапазон текста документа.
-using System.Collections.Generic;
-
 namespace Microsoft.Office.Interop.Word
 {
     public class Bookmark
@@ -11,10 +9,11 @@ namespace Microsoft.Office.Interop.Word
 
         internal int m_End;
 
-        internal List<Bookmark> m_List;
+        private Bookmarks m_Owner;
 
-        internal Bookmark(string _Name, int _start, int _end)
+        internal Bookmark(Bookmarks _owner, string _Name, int _start, int _end)
         {
+            m_Owner = _owner;
             m_Name = _Name;
             m_Start = _start;
             m_End = _end;
@@ -30,7 +29,7 @@ namespace Microsoft.Office.Interop.Word
 
         public void Delete()
         {
-            m_List.Remove(this);
+            m_Owner.m_List.Remove(this);
         }
     }
 }

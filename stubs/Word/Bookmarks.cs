@@ -32,7 +32,7 @@ namespace Microsoft.Office.Interop.Word
             var bookmark = Find(_Name);
             if (bookmark == null)
             {
-                bookmark = new Bookmark(_Name, 0, 0);
+                bookmark = new Bookmark(this, _Name, 0, 0);
                 m_List.Add(bookmark);
             }
             bookmark.m_Start = range.m_Start;
@@ -40,12 +40,9 @@ namespace Microsoft.Office.Interop.Word
             return bookmark;
         }
 
-        // закладка по имени; её Delete удаляет её из этого списка
         public Bookmark get_Item(ref object _Index)
         {
-            var bookmark = Find((string)_Index);
-            bookmark.m_List = m_List;
-            return bookmark;
+            return Find((string)_Index);
         }
 
         internal Bookmark Find(string _Name)

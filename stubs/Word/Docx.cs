@@ -57,7 +57,7 @@ namespace Microsoft.Office.Interop.Word
                 else if (e.Name == w + "tab") text.Append('\t');
                 else if (e.Name == w + "bookmarkStart")
                 {
-                    _bookmarks[id] = new Bookmark((string)e.Attribute(w + "name"), text.Length, text.Length);
+                    _bookmarks[id] = new Bookmark(_document.Bookmarks, (string)e.Attribute(w + "name"), text.Length, text.Length);
                     _document.Bookmarks.m_List.Add(_bookmarks[id]);
                 }
                 else if (e.Name == w + "bookmarkEnd" && _bookmarks.ContainsKey(id)) _bookmarks[id].m_End = text.Length;

@@ -121,7 +121,7 @@ namespace Microsoft.Office.Interop.Word
         {
             s_ClipText = Text;
             s_ClipBookmarks = m_Document.Bookmarks.m_List.FindAll(b => m_Start <= b.m_Start && b.m_End <= m_End)
-                .ConvertAll(b => new Bookmark(b.Name, b.m_Start - m_Start, b.m_End - m_Start));
+                .ConvertAll(b => new Bookmark(null, b.Name, b.m_Start - m_Start, b.m_End - m_Start));
         }
 
         /// <summary>
@@ -135,7 +135,7 @@ namespace Microsoft.Office.Interop.Word
             {
                 if (m_Document.Bookmarks.Find(b.Name) == null)
                 {
-                    m_Document.Bookmarks.m_List.Add(new Bookmark(b.Name, start + b.m_Start, start + b.m_End));
+                    m_Document.Bookmarks.m_List.Add(new Bookmark(m_Document.Bookmarks, b.Name, start + b.m_Start, start + b.m_End));
                 }
             }
         }
